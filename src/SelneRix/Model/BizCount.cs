@@ -1,0 +1,7 @@
+namespace SelneRix.Model
+{
+    public class BizCount
+    {
+        public int TotalCount { get; set; }
+    }
+}

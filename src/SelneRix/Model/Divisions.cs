@@ -1,0 +1,26 @@
+using SQLite;
+
+namespace SelneRix.Model
+{
+    [Table("Divisions")]
+    public class Divisions
+    {
+        [PrimaryKey]
+        [Column("Division_ID")]
+        public string Division_ID { get; set; }
+
+        [MaxLength(255)]
+        [Column("Name")]
+        public string Name { get; set; }
+
+        [MaxLength(500)]
+        [Column("Name_Myanmar")]
+        public string Name_Myanmar { get; set; }
+
+        [MaxLength(500)]
+        [Column("Name_Myanmar3")]
+        public string Name_Myanmar3 { get; set; }
+
+        public string Code_Order { get; set; }
+    }
+}

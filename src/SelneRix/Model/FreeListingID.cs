@@ -1,0 +1,7 @@
+namespace SelneRix.Model
+{
+    public class FreeListingID
+    {
+        public int id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelneRix.Model
+{
+    public class ImageUri
+    {
+        public string uri { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelneRix.Contracts
+{
+    public interface IAppVersionProvider
+    {
+        string AppVersion { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelneRix.Contracts
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

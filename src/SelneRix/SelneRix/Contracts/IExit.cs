@@ -1,0 +1,7 @@
+namespace SelneRix.Contracts
+{
+    public interface IExist
+    {
+        void Close_App();
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelneRix.Model
+{
+    class CategoryPopupModel
+    {        
+        public static string selectedCategoryID = "";
+        public static string selectedCategoryName = "";
+    }
+}

@@ -1,0 +1,6 @@
+namespace SelneRix.Model
+{
+    class LastModified
+    {
+    }
+}

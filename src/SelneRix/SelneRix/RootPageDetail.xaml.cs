@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelneRix
+{
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class RootPageDetail : ContentPage
+	{
+		public RootPageDetail ()
+		{
+			InitializeComponent ();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace SelneRix
+{
+    public enum MenuType
+    {
+        Home,
+        AddListing,
+        OurVerticals,
+        About,
+        Version
+    }
+}
