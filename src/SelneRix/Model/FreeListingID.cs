@@ -1,6 +1,6 @@
 namespace SelneRix.Model
 {
-    public class FreeListingID
+    public class BizRegistrationResultModel
     {
         public int id { get; set; }
     }

@@ -159,8 +159,8 @@ namespace SelneRix.View
                 if (Validate())
                 {
 
-                    Categories selectedCat = (Categories)(object)pickerCat.SelectedItem;
-                    Townships selectedTsp = (Townships)(object)pickerTownship.SelectedItem;
+                    Category selectedCat = (Category)(object)pickerCat.SelectedItem;
+                    Township selectedTsp = (Township)(object)pickerTownship.SelectedItem;
 
                     BizInfo regdata = new BizInfo();
                     regdata.business_name = BizName.Text.Trim().ToString();

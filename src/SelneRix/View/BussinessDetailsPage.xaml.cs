@@ -4,7 +4,6 @@ using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using SelneRix.Repositories;
 using SelneRix.Helper.CommonEnums;
-using SelneRix.Model.Business;
 using System.Linq;
 using SelneRix.Model;
 using SelneRix.Contracts;
@@ -12,7 +11,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Plugin.Connectivity;
 using SelneRix;
-using SelneRix.Helper.CommonStrings;
 
 namespace SelneRix.View
 {

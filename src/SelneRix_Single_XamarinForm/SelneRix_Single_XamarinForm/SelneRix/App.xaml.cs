@@ -1,3 +1,6 @@
+using SelneRix.Controls;
+using Xamarin.Forms;
+
 namespace SelneRix
 {
     public enum MenuType
@@ -7,5 +10,17 @@ namespace SelneRix
         OurVerticals,
         About,
         Version
+    }
+
+    public class App : Application
+    {
+        public const string DBName = "SelneRix.db3";
+
+        public static double DisplayScreenHeight { get; set; }
+
+        public App()
+        {
+            MainPage = new SpaceNavigationPage(new RootPage());
+        }
     }
 }

@@ -1,0 +1,25 @@
+-- Seed of the local database: the tables BaseRepository reads before any sync, with the replacement API's IDs.
+CREATE TABLE "Divisions" ("Division_ID" varchar primary key not null, "Name" varchar(255), "Name_Myanmar" varchar(500), "Name_Myanmar3" varchar(500), "Code_Order" varchar);
+CREATE TABLE "Townships" ("Township_ID" varchar primary key not null, "Name" varchar(255), "Name_Myanmar" varchar(500), "Name_Myanmar3" varchar(500), "Division_ID" varchar, "Code_Order" varchar);
+CREATE TABLE "Categories" ("Category_ID" varchar primary key not null, "Name" varchar(255), "Name_Myanmar" varchar(500), "Name_Myanmar3" varchar(500), "Code_Order" varchar);
+CREATE TABLE "BackgroundSync" ("BackgroundSyncID" integer primary key not null, "UpdatedCount" integer, "TotalCount" integer, "UpdatedType" integer, "FromDate" varchar, "ToDate" varchar);
+INSERT INTO Divisions VALUES ('24C8A4F0-1780-4593-8BDF-8F3D966B0A42', 'Mandalay', 'မႏၲေလး', '', '01');
+INSERT INTO Divisions VALUES ('6B1D3E2A-5C4F-4E8B-9A7D-1F2E3D4C5B6A', 'Yangon', 'ရန္ကုန္', '', '02');
+INSERT INTO Townships VALUES ('0A1B2C3D-0001-4A00-8000-000000000001', 'Chanayethazan', 'ခ်မ္းေအးသာစံ', '', '24C8A4F0-1780-4593-8BDF-8F3D966B0A42', '01');
+INSERT INTO Townships VALUES ('0A1B2C3D-0002-4A00-8000-000000000002', 'Mahaaungmye', 'မဟာေအာင္ေျမ', '', '24C8A4F0-1780-4593-8BDF-8F3D966B0A42', '02');
+INSERT INTO Townships VALUES ('0A1B2C3D-0003-4A00-8000-000000000003', 'Chanmyathazi', 'ခ်မ္းျမသာစည္', '', '24C8A4F0-1780-4593-8BDF-8F3D966B0A42', '03');
+INSERT INTO Townships VALUES ('0A1B2C3D-0004-4A00-8000-000000000004', 'Aungmyethazan', 'ေအာင္ေျမသာစံ', '', '24C8A4F0-1780-4593-8BDF-8F3D966B0A42', '04');
+INSERT INTO Townships VALUES ('0A1B2C3D-0005-4A00-8000-000000000005', 'Kamayut', 'ကမာရြတ္', '', '6B1D3E2A-5C4F-4E8B-9A7D-1F2E3D4C5B6A', '05');
+INSERT INTO Townships VALUES ('0A1B2C3D-0006-4A00-8000-000000000006', 'Bahan', 'ဗဟန္း', '', '6B1D3E2A-5C4F-4E8B-9A7D-1F2E3D4C5B6A', '06');
+INSERT INTO Townships VALUES ('0A1B2C3D-0007-4A00-8000-000000000007', 'Sanchaung', 'စမ္းေခ်ာင္း', '', '6B1D3E2A-5C4F-4E8B-9A7D-1F2E3D4C5B6A', '07');
+INSERT INTO Categories VALUES ('C1EA4F1B-3FE8-43F2-B697-DC17582399D3', 'Fashion', 'ဖက္ရွင္', '', '01');
+INSERT INTO Categories VALUES ('5295F581-115B-44C6-85D8-26C0DA5E4E45', 'Beauty Parlours', 'အလွျပင္ဆိုင္မ်ား', '', '02');
+INSERT INTO Categories VALUES ('89428F54-8D4B-4B97-B2D9-ADD7E0F3A991', 'Hotels', 'ဟိုတယ္မ်ား', '', '03');
+INSERT INTO Categories VALUES ('F89081EA-6ECB-46A1-A90A-63A7570E3595', 'Export & Import', 'ထုတ္ကုန္၊ သြင္းကုန္ လုပ္ငန္းမ်ား', '', '04');
+INSERT INTO Categories VALUES ('CA9381C7-0379-4A72-80DF-270287954164', 'Construction Services', 'ေဆာက္လုပ္ေရး လုပ္ငန္းမ်ား', '', '05');
+INSERT INTO Categories VALUES ('A043FEF2-D70D-45A7-86EB-E9BA08158B34', 'Car Servicing', 'ကားေရေဆး ဆီထိုး လုပ္ငန္း', '', '06');
+INSERT INTO Categories VALUES ('3E5F7A9B-1C2D-4E6F-8A0B-2C4D6E8F0A1B', 'Restaurants', 'စားေသာက္ဆိုင္မ်ား', '', '07');
+INSERT INTO Categories VALUES ('7B9D1F3A-5C7E-4A2B-9D4F-6A8C0E2B4D6F', 'Computer Shops', 'ကြန္ပ်ဴတာ ဆိုင္မ်ား', '', '08');
+INSERT INTO Categories VALUES ('9F1A3C5E-7B9D-4F2A-8C6E-0B2D4F6A8C0E', 'Pharmacies', 'ေဆးဆိုင္မ်ား', '', '09');
+INSERT INTO BackgroundSync VALUES (1, 0, 0, 1, '2026-11-01', '2026-11-11');
+INSERT INTO BackgroundSync VALUES (2, 0, 0, 2, '2026-11-01', '2026-11-11');

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace SelneRix
+{
+    public class MyLabel : Label
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SelneRix
+{
+    public class RootPageMenuItem
+    {
+        public string Title { get; set; }
+
+        public Type TargetType { get; set; }
+    }
+}
