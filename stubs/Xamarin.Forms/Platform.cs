@@ -173,11 +173,25 @@ namespace Xamarin.Forms
         {
             var words = command.Trim().Split(' ');
             var rest = string.Join(" ", words.Skip(1));
+            try
+            {
+                Touch(words, rest);
+            }
+            catch (Exception e) when (e is NotOnScreenException || e is ArgumentOutOfRangeException || e is InvalidCastException || e is FormatException)
+            {
+                return "?? " + e.Message + Environment.NewLine;
+            }
+            UiThread.Current.RunUntilIdle();
+            return Screen();
+        }
+
+        void Touch(string[] words, string rest)
+        {
             switch (words[0])
             {
                 case "show": break;
                 case "tap":
-                    if (words.Length > 3 && Find(words[1]) is ListView list && int.TryParse(words[2], out var row))
+                    if (words.Length > 3 && FindIn(ShownPage, words[1]) is ListView list && int.TryParse(words[2], out var row))
                         Tap(FindIn(list.Rows[row], string.Join(" ", words.Skip(3))));
                     else
                         Tap(Find(rest));
@@ -209,7 +223,8 @@ namespace Xamarin.Forms
                     master.IsPresented = !master.IsPresented;
                     break;
                 case "answer":
-                    var alert = alerts.First(a => string.Equals(rest, a.Accept, StringComparison.OrdinalIgnoreCase) || string.Equals(rest, a.Cancel, StringComparison.OrdinalIgnoreCase));
+                    var alert = alerts.FirstOrDefault(a => string.Equals(rest, a.Accept, StringComparison.OrdinalIgnoreCase) || string.Equals(rest, a.Cancel, StringComparison.OrdinalIgnoreCase))
+                        ?? throw new NotOnScreenException("no alert has " + rest);
                     alerts.Remove(alert);
                     alert.Answer.SetResult(string.Equals(rest, alert.Accept, StringComparison.OrdinalIgnoreCase));
                     break;
@@ -220,10 +235,13 @@ namespace Xamarin.Forms
                     if (!nav.CurrentPage.SendBackButtonPressed()) nav.PopAsync();
                     break;
                 default:
-                    return "?? unknown command: " + words[0] + Environment.NewLine;
+                    throw new NotOnScreenException("unknown command: " + words[0]);
             }
-            UiThread.Current.RunUntilIdle();
-            return Screen();
+        }
+
+        class NotOnScreenException : Exception
+        {
+            public NotOnScreenException(string message) : base(message) { }
         }
 
         // The pages from MainPage down to the one on screen.
@@ -268,7 +286,7 @@ namespace Xamarin.Forms
         {
             var tabs = Path().OfType<TabbedPage>().LastOrDefault();
             var tab = tabs?.Children.FirstOrDefault(c => c.Title == target);
-            return FindIn(ShownPage, target) ?? tab ?? throw new InvalidOperationException("Nothing on screen is " + target);
+            return FindIn(ShownPage, target) ?? tab ?? throw new NotOnScreenException("nothing on screen is " + target);
         }
 
         void Tap(Element target)
