@@ -6,7 +6,7 @@ namespace SelneRix.Console
     public static class Program
     {
         // The stand-in screen is as tall as a phone's.
-        public const double ScreenHeight = 640;
+        public static double ScreenHeight { get; } = 640;
 
         public static void Main()
         {
