@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using ListingApi;
 using SelneRix.Model;
 using Xamarin.Forms;
@@ -32,6 +33,7 @@ namespace SelneRix.Tests
 
         protected void StartApi(Action<JsonObject> changeData = null)
         {
+            if (Api != null) Task.Run(Api.StopAsync).Wait();
             var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
             changeData?.Invoke(data);
             var path = Path.Combine(DataHome, "data.json");
@@ -41,7 +43,7 @@ namespace SelneRix.Tests
             var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Api = new ListingApiServer(path, url);
-            Api.StartAsync().Wait();
+            Task.Run(Api.StartAsync).Wait();
             HttpClient.DefaultProxy = new WebProxy(url);
         }
 
@@ -56,6 +58,13 @@ namespace SelneRix.Tests
 
         protected static string Do(string command) => Platform.Current.Do(command);
 
+        // Awaits on the UI thread come back to its queue: pump it until the task is done.
+        protected static T Wait<T>(Task<T> task)
+        {
+            Assert.True(Platform.Current.PumpUntil(() => task.IsCompleted));
+            return task.Result;
+        }
+
         protected static int RowCount(string screen) => Regex.Matches(screen, @"^  \d+: ", RegexOptions.Multiline).Count;
 
         protected Page Top => ((NavigationPage)app.MainPage).CurrentPage;
@@ -64,7 +73,7 @@ namespace SelneRix.Tests
 
         public void Dispose()
         {
-            Api?.StopAsync().Wait();
+            if (Api != null) Task.Run(Api.StopAsync).Wait();
             try { Directory.Delete(DataHome, true); } catch (IOException) { }
         }
     }
