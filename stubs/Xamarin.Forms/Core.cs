@@ -347,11 +347,7 @@ namespace Xamarin.Forms
             }
         }
 
-        public object SelectedItem
-        {
-            get => selectedIndex < 0 ? null : itemsSource != null ? itemsSource[selectedIndex] : Items[selectedIndex];
-            set => SelectedIndex = itemsSource != null ? itemsSource.IndexOf(value) : Items.IndexOf(value as string);
-        }
+        public object SelectedItem => selectedIndex < 0 ? null : itemsSource != null ? itemsSource[selectedIndex] : Items[selectedIndex];
     }
 
     public class DataTemplate
@@ -477,12 +473,11 @@ namespace Xamarin.Forms
     public class TapGestureRecognizer : GestureRecognizer
     {
         public ICommand Command { get; set; }
-        public object CommandParameter { get; set; }
         public event EventHandler Tapped;
 
         public void SendTapped(View view)
         {
-            if (Command != null && Command.CanExecute(CommandParameter)) Command.Execute(CommandParameter);
+            Command?.Execute(null);
             Tapped?.Invoke(view, EventArgs.Empty);
         }
     }
@@ -517,7 +512,6 @@ namespace Xamarin.Forms
     {
         internal override void AttachTo(BindableObject bindable) => OnAttachedTo((T)bindable);
         protected virtual void OnAttachedTo(T bindable) { }
-        protected virtual void OnDetachingFrom(T bindable) { }
     }
 
     public class BehaviorCollection : Collection<Behavior>
@@ -531,7 +525,6 @@ namespace Xamarin.Forms
     {
         readonly Action<object> execute;
         public Command(Action execute) { this.execute = _ => execute(); }
-        public Command(Action<object> execute) { this.execute = execute; }
         public event EventHandler CanExecuteChanged { add { } remove { } }
         public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => execute(parameter);

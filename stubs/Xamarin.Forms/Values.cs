@@ -94,8 +94,6 @@ namespace Xamarin.Forms
     {
         static readonly ConcurrentDictionary<Type, object> instances = new ConcurrentDictionary<Type, object>();
 
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T, new() => instances[typeof(T)] = new TImpl();
-
         public static T Get<T>() where T : class =>
             (T)instances.GetOrAdd(typeof(T), type =>
             {

@@ -12,12 +12,6 @@ namespace SelneRix
             base.OnAttachedTo(bindable);
         }
 
-        protected override void OnDetachingFrom(Entry bindable)
-        {
-            bindable.TextChanged -= OnEntryTextChanged;
-            base.OnDetachingFrom(bindable);
-        }
-
         void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
             var entry = (Entry)sender;
