@@ -90,6 +90,13 @@ namespace Xamarin.Forms
 
         internal virtual IEnumerable<Element> Kids => Enumerable.Empty<Element>();
 
+        // Makes this element the parent of a child it now holds, and answers the child.
+        protected T Adopt<T>(T child) where T : Element
+        {
+            if (child != null) child.Parent = this;
+            return child;
+        }
+
         internal Dictionary<string, object> NameScope;
 
         public T FindByName<T>(string name) where T : class
@@ -174,7 +181,7 @@ namespace Xamarin.Forms
         public View Content
         {
             get => content;
-            set { content = value; if (value != null) value.Parent = this; }
+            set => content = Adopt(value);
         }
         internal override IEnumerable<Element> Kids => new Element[] { content };
     }
@@ -264,7 +271,7 @@ namespace Xamarin.Forms
         public ImageSource Source
         {
             get => source;
-            set { source = value; if (value != null) value.Parent = this; }
+            set => source = Adopt(value);
         }
         public Aspect Aspect { get; set; }
         internal override IEnumerable<Element> Kids => new Element[] { source };
@@ -366,7 +373,7 @@ namespace Xamarin.Forms
         public View View
         {
             get => view;
-            set { view = value; if (value != null) value.Parent = this; }
+            set => view = Adopt(value);
         }
         internal override IEnumerable<Element> Kids => new Element[] { view };
     }
@@ -590,7 +597,7 @@ namespace Xamarin.Forms
         public View Content
         {
             get => content;
-            set { content = value; if (value != null) value.Parent = this; }
+            set => content = Adopt(value);
         }
         internal override IEnumerable<Element> Kids => new Element[] { content };
     }
@@ -603,7 +610,6 @@ namespace Xamarin.Forms
         public NavigationPage(Page root) { root.Parent = this; stack.Add(root); }
 
         public Page CurrentPage => stack.LastOrDefault();
-        public IReadOnlyList<Page> Stack => stack;
         internal override Page Shown => CurrentPage;
         internal override IEnumerable<Element> Kids => stack;
 
@@ -639,13 +645,13 @@ namespace Xamarin.Forms
         public Page Master
         {
             get => master;
-            set { master = value; value.Parent = this; }
+            set => master = Adopt(value);
         }
 
         public Page Detail
         {
             get => detail;
-            set { detail = value; value.Parent = this; }
+            set => detail = Adopt(value);
         }
 
         internal override Page Shown => detail;
@@ -694,7 +700,7 @@ namespace Xamarin.Forms
         public Page MainPage
         {
             get => mainPage;
-            set { mainPage = value; value.Parent = this; }
+            set => mainPage = Adopt(value);
         }
     }
 
