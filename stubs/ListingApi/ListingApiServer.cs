@@ -132,7 +132,7 @@ namespace ListingApi
             }
             if (rest.Count == 6)
             {
-                string Filter(string segment) => segment.Trim();
+                string Filter(string segment) => Uri.UnescapeDataString(segment).Trim();
                 return Search(Filter(rest[2]), Filter(rest[0]), Filter(rest[1]), "", rest[3] == "1")
                     .Skip(int.Parse(rest[4])).Take(int.Parse(rest[5])).Select(Flat);
             }
@@ -278,7 +278,7 @@ namespace ListingApi
             };
         }
 
-        // The ads form: PackageInfo holds each package part as "{...Axxx...}", joined by ", " within [ ].
+        // The ads form: PackageInfo holds each package part as "{...Axxx...}", joined by ", " within [ ]; none when the ad has no package.
         object AdsBiz(JsonNode b)
         {
             var parts = new List<string>();
@@ -310,7 +310,7 @@ namespace ListingApi
                 Point = (double)b["Points"],
                 Website = First(b, "Website", "URL"),
                 Logo = First(b, "Logo", "src"),
-                PackageInfo = "[" + string.Join(", ", parts) + "]",
+                PackageInfo = parts.Count == 0 ? null : "[" + string.Join(", ", parts) + "]",
                 Code_Order = Str(b, "Code_Order"),
             };
         }

@@ -21,6 +21,8 @@ namespace SelneRix.Tests
     {
         protected ListingApiServer Api;
         protected App app;
+        // Requests this picks meet a closed port, as when the network drops.
+        protected Func<Uri, bool> Unreachable = uri => false;
         protected readonly string DataHome = Path.Combine(Path.GetTempPath(), "selnerix-" + Guid.NewGuid().ToString("N"));
 
         protected AppTest()
@@ -44,7 +46,7 @@ namespace SelneRix.Tests
             listener.Stop();
             Api = new ListingApiServer(path, url);
             Task.Run(Api.StartAsync).Wait();
-            HttpClient.DefaultProxy = new WebProxy(url);
+            HttpClient.DefaultProxy = new ApiProxy { Api = new Uri(url), Test = this };
         }
 
         protected string Start(Action<JsonObject> changeData = null)
@@ -70,6 +72,15 @@ namespace SelneRix.Tests
         protected Page Top => ((NavigationPage)app.MainPage).CurrentPage;
 
         protected static string LastEvent => Platform.Current.Events.LastOrDefault();
+
+        class ApiProxy : IWebProxy
+        {
+            public Uri Api;
+            public AppTest Test;
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) => Test.Unreachable(destination) ? new Uri("http://127.0.0.1:1") : Api;
+            public bool IsBypassed(Uri host) => false;
+        }
 
         public void Dispose()
         {

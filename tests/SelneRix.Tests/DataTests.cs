@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Newtonsoft.Json;
 using SelneRix.Model;
 using SelneRix.Repositories;
@@ -66,6 +67,28 @@ namespace SelneRix.Tests
         }
 
         [Fact]
+        public void FailedRequestsLeaveTheirWindowForTheNextStart()
+        {
+            // Changes from a window before today's, one of them an ad with no package.
+            Action<JsonObject> earlier = data =>
+            {
+                foreach (var b in data["Businesses"].AsArray().Where(b => b["ModifiedDaysAgo"] != null)) b["ModifiedDaysAgo"] = 20;
+                data["Businesses"][1]["ModifiedDaysAgo"] = 20;
+            };
+            Unreachable = uri => uri.AbsolutePath.Contains("count");
+            Start(earlier);
+            Unreachable = uri => uri.AbsolutePath.Contains("/modifieddate/") || uri.AbsolutePath.Contains("/cats/");
+            Start(earlier);
+            Unreachable = uri => false;
+            Start(earlier);
+            using (var db = new SQLiteConnection(Path.Combine(DataHome, "SelneRix", App.DBName)))
+            {
+                Assert.Equal(13, db.Table<Businesses>().Count());
+                Assert.Equal(37, db.Table<BusinessCategory>().Count());
+            }
+        }
+
+        [Fact]
         public void LocalLookupsAnswerFromTheSyncedDatabaseAndTopUpFromTheApi()
         {
             Start();
@@ -96,6 +119,10 @@ namespace SelneRix.Tests
             var categories = new CategoryRepository();
             Assert.Equal(9, Wait(categories.GetAllCategoryAsync()).Count());
             Assert.Equal(new[] { "Hotels", "Computer Shops" }, Wait(categories.GetCategoryAsyncByName("ho")).Select(c => c.Name));
+
+            // When the top-up fails, what the local database holds still comes back.
+            Unreachable = uri => true;
+            Assert.Equal(8, Wait(businesses.GetBusinessAsyncByCategory(Fashion, 0)).Count());
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace SelneRix.Repositories
         {
             var httpClient = CreateHttpClient();
 
-            var response = await httpClient.GetAsync(new Uri(new Uri(apiUrl), "search?query=" + query + "&page=" + page + "&category_unique_id=" + category_unique_id));
+            var response = await httpClient.GetAsync(new Uri(new Uri(apiUrl), "search?query=" + Uri.EscapeDataString(query) + "&page=" + page + "&category_unique_id=" + category_unique_id));
 
             if (response.IsSuccessStatusCode)
             {

@@ -41,8 +41,8 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var result = JsonConvert.DeserializeObject<IEnumerable<BusinessApiDTO>>(await CreateHttpClient().GetStringAsync(string.Format(NewUrl, string.IsNullOrEmpty(bizName) ? "" : bizName, string.IsNullOrEmpty(catID) ? "" : (catID == "0" ? "" : catID)
-                         , string.IsNullOrEmpty(tspID) ? "" : (tspID == "0" ? "" : tspID), string.IsNullOrEmpty(brandName) ? "" : brandName, skipCount.ToString(), takeCount.ToString())));
+                var result = JsonConvert.DeserializeObject<IEnumerable<BusinessApiDTO>>(await CreateHttpClient().GetStringAsync(string.Format(NewUrl, string.IsNullOrEmpty(bizName) ? "" : Uri.EscapeDataString(bizName), string.IsNullOrEmpty(catID) ? "" : (catID == "0" ? "" : catID)
+                         , string.IsNullOrEmpty(tspID) ? "" : (tspID == "0" ? "" : tspID), string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName), skipCount.ToString(), takeCount.ToString())));
                 if (result.ToList().Count > 0)
                 {
                     foreach (var item in result)
@@ -131,7 +131,7 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var result = JsonConvert.DeserializeObject<IEnumerable<BusinessesDTO>>(await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catID) ? " " : catID, string.IsNullOrEmpty(tspID) ? " " : tspID, string.IsNullOrEmpty(bizName) ? " " : bizName, inCludeAds.ToString(), skipCount.ToString(), takeCount.ToString())));
+                var result = JsonConvert.DeserializeObject<IEnumerable<BusinessesDTO>>(await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catID) ? " " : catID, string.IsNullOrEmpty(tspID) ? " " : tspID, string.IsNullOrEmpty(bizName) ? " " : Uri.EscapeDataString(bizName), inCludeAds.ToString(), skipCount.ToString(), takeCount.ToString())));
                 if (result.ToList().Count > 0)
                 {
                     foreach (var item in result)
@@ -147,7 +147,7 @@ namespace SelneRix.Repositories
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
             }
 
-            return Enumerable.Empty<BusinessesDTO>();
+            return selectResult;
 
         }
 

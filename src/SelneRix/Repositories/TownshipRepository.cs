@@ -34,7 +34,7 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var result = JsonConvert.DeserializeObject<IEnumerable<Township>>(await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : tspName)));
+                var result = JsonConvert.DeserializeObject<IEnumerable<Township>>(await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : Uri.EscapeDataString(tspName))));
                 return result;
             }
             catch (Exception ex)

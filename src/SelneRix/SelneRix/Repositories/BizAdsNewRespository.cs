@@ -147,6 +147,7 @@ namespace SelneRix.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -164,7 +165,7 @@ namespace SelneRix.Repositories
                     foreach (var strBiz in t)
                     {
 
-                        var strArrPhoto = Regex.Split(strBiz.PackageInfo.ToString(), "}, ");
+                        var strArrPhoto = Regex.Split(strBiz.PackageInfo?.ToString() ?? "", "}, ");
                         item = new Businesses();
                         item.Business_ID = strBiz.Advertisement_ID;
                         item.Name = strBiz.Name == null ? "" : strBiz.Name;
@@ -260,6 +261,7 @@ namespace SelneRix.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -366,6 +368,7 @@ namespace SelneRix.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -400,6 +403,7 @@ namespace SelneRix.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }

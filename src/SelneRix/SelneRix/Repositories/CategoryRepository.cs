@@ -37,7 +37,7 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var response = await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catName) ? "" : catName));
+                var response = await CreateHttpClient().GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catName) ? "" : Uri.EscapeDataString(catName)));
                 return JsonConvert.DeserializeObject<IEnumerable<Category>>(response);
             }
 
