@@ -96,16 +96,16 @@ namespace SelneRix.Tests
         }
 
         [Fact]
-        public void OpeningHoursChooseTodayAndNoneOnSunday()
+        public void OpeningHoursChooseTodayAmongTheDaysWithoutARemark()
         {
-            Start();
+            Start(data => data["Businesses"][0]["WorkingHour"][0]["Remark"] = "Closed on Mondays");
             Do("tap fashion");
             Do("select businessList 0");
             Do("tap Visit Us");
             var hours = ((BussinessDetailsPage)Top).FindByName<StackLayout>("slOpeningHour").Children.OfType<Picker>().Single();
-            var today = (int)DateTime.Now.DayOfWeek;
-            Assert.Equal(today - 1, hours.SelectedIndex);
-            if (today > 0) Assert.StartsWith(DateTime.Now.DayOfWeek.ToString(), hours.Items[hours.SelectedIndex]);
+            Assert.Equal(6, hours.Items.Count);
+            if (DateTime.Now.DayOfWeek == DayOfWeek.Monday) Assert.Equal(-1, hours.SelectedIndex);
+            else Assert.StartsWith(DateTime.Now.DayOfWeek + " 09:00 AM", hours.Items[hours.SelectedIndex]);
         }
 
         [Fact]

@@ -50,16 +50,25 @@ namespace SelneRix.Tests
             var screen = Do("tap btnSend");
             foreach (var message in new[] { "Business Name is required!", "Business address is required!", "Township is required!", "Category is required!", "Contact person name is required!", "Contact phone no is required!" })
                 Assert.Contains(message, screen);
-            Do("type BizEmail not-an-address");
-            Do("type BizWebsite not a site");
-            Do("type ContEmail also bad");
-            screen = Do("tap btnSend");
-            Assert.Contains("Email Address in invalid format!", screen);
-            Assert.Contains("Website address in invalid format!", screen);
-            Assert.True(form.FindByName<Label>("lblContEmail").IsVisible);
-            Assert.Empty(Api.FreeListings);
+            Do("type BizName Acme Shop");
+            Do("type BizAdd 1 Main St");
+            Do("pick pickerTownship 2");
+            Do("pick pickerCat 3");
+            Do("type ContName Aye Aye");
+            Do("type ContPhNo 0912345");
+            // Each bad address alone shows its message and stops the send.
+            foreach (var (entry, bad, label) in new[] { ("BizEmail", "not-an-address", "lblBizEmail"), ("BizWebsite", "not a site", "lblWeb"), ("ContEmail", "also bad", "lblContEmail") })
+            {
+                Do("type " + entry + " " + bad);
+                Do("tap btnSend");
+                Assert.True(form.FindByName<Label>(label).IsVisible);
+                Assert.Empty(Api.FreeListings);
+                Do("type " + entry);
+            }
             Do("type BizEmail me@acme.example");
             Assert.False(form.FindByName<Label>("lblBizEmail").IsVisible);
+            Assert.Contains("ALERT: Metro Mobile Guide", Do("tap btnSend"));
+            Assert.Equal("me@acme.example", (string)Assert.Single(Api.FreeListings)["emails"]);
         }
 
         [Fact]

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SelneRix.Tests
@@ -9,12 +11,19 @@ namespace SelneRix.Tests
         [Fact]
         public void HomeSearchByNameCategoryAndTownshipPagesAndSaysWhenNothingIsFound()
         {
-            Start();
+            Start(data => data["Businesses"][5]["Name"] = "Diamond & Co Fashion House");
+            Do("type searchBar Diamond & Co");
+            Assert.Equal(1, RowCount(Do("tap btnSearch")));
+            Do("back");
             Do("type searchBar shwe");
             var screen = Do("tap btnSearch");
             Assert.Equal(20, RowCount(screen));
             Assert.Contains("0: Shwe Golden Fashion House | Fashion | No.10, 20 Street | Chanayethazan၊ Mandalay။", screen);
-            Assert.Equal(24, RowCount(Do("scroll businessList")));
+            // The next 20 come as the last row appears; "Done" shows once they are in.
+            var list = Top.FindByName<ListView>("businessList");
+            list.SendItemAppearing(list.Rows.Last().BindingContext);
+            Assert.True(Platform.Current.PumpUntil(() => Top.Title == "Done"));
+            Assert.Equal(24, ((ICollection)list.ItemsSource).Count);
 
             Do("back");
             Do("tap catEntry");

@@ -241,7 +241,7 @@ namespace SelneRix.View
             }
             catch (Exception ex)
             {
-                throw ex;
+                await DisplayAlert("Error Message", ex.Message, "OK");
             }
         }
 
@@ -268,9 +268,10 @@ namespace SelneRix.View
             //--------------Validate Email-------------//
             if (!string.IsNullOrEmpty(BizEmail.Text))
             {
-                if (!Regex.IsMatch(BizEmail.Text, emailRegex))
+                if (!Regex.IsMatch(BizEmail.Text, emailRegex, RegexOptions.IgnoreCase))
                 {
                     lblBizEmail.IsVisible = true;
+                    retVal = false;
                 }
                 else
                 {
@@ -284,6 +285,7 @@ namespace SelneRix.View
                 if (!IsUrlValid(BizWebsite.Text))
                 {
                     lblWeb.IsVisible = true;
+                    retVal = false;
                 }
                 else
                 {
@@ -366,6 +368,7 @@ namespace SelneRix.View
             {
                 lblMsg.Text = "No Internet Connection Available!";
                 lblMsg.IsVisible = true;
+                retVal = false;
             }
 
             return retVal;

@@ -161,7 +161,8 @@ namespace SelneRix.View
 
                 tap.Tapped += (s, e) =>
                     {
-                        Device.OpenUri(new Uri("http://" + ((Label)s).Text));
+                        if (((Label)s).Text.Length > 0)
+                            Device.OpenUri(new Uri("http://" + ((Label)s).Text));
                     };
                 labelWebsite.GestureRecognizers.Add(tap);
 
@@ -366,7 +367,7 @@ namespace SelneRix.View
 
                 if (ohList.Count > 1)
                 {
-                    pickChild1.SelectedIndex = (Int32.Parse((int)System.DateTime.Now.DayOfWeek+"") - 1);
+                    pickChild1.SelectedIndex = pickChild1.Items.ToList().FindIndex(i => i.StartsWith(System.DateTime.Now.DayOfWeek + " "));
                     slOpeningHour.Children.Add(pickChild1);
                 }                                      
                  

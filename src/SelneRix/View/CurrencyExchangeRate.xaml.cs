@@ -57,8 +57,7 @@ namespace SelneRix.View
         }
         void goToHomePage()
         {
-            var homePage = new HomePage();
-            Navigation.PushAsync(homePage, true);
+            Navigation.PopAsync();
         }
     }
 }

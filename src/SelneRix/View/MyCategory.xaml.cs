@@ -36,6 +36,7 @@ namespace SelneRix.View
             if (CrossConnectivity.Current.IsConnected)
             {          
                 IEnumerable<Category> filteredList = await catRepository.GetAllCategoryAsyncApi(e.NewTextValue);
+                if (e.NewTextValue != searchBar.Text) return;
 
                 categoryList.ItemsSource = filteredList;
             }

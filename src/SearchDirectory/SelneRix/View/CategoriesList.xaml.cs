@@ -26,7 +26,8 @@ namespace SelneRix.View
         private async void searchCategory_TextChanged(object sender, TextChangedEventArgs e)
         {
             var lstData = (await catRepository.GetAllCategoryAsyncApi(e.NewTextValue)).ToList();
-            if (e.NewTextValue.StartsWith("al") || e.NewTextValue.Length == 0)
+            if (e.NewTextValue != searchBar.Text) return;
+            if (e.NewTextValue.StartsWith("al", StringComparison.OrdinalIgnoreCase) || e.NewTextValue.Length == 0)
             {
                 lstData.Insert(0, new Model.Category { Category_ID = "0", Name = "လုပ္ငန္း အမ်ိဳးအစား အားလံုး", Name_Myanmar = "All Categories", Name_Myanmar3 = "" });
             }

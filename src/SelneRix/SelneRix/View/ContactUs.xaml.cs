@@ -59,8 +59,9 @@ namespace SelneRix.View
                     await base.DisplayAlert("Permission Denied", "Cannot call this number, try again.", "OK");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await base.DisplayAlert("Error Message", ex.Message, "OK");
             }
         }
     }

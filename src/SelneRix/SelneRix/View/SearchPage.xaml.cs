@@ -69,6 +69,11 @@ namespace SelneRix.View
 
                 lstBusiness.Add(item);
             }
+            if (isLoading)
+            {
+                Title = "Done";
+                isLoading = false;
+            }
         }
 
         async Task LoadItems()
@@ -79,8 +84,6 @@ namespace SelneRix.View
             Device.StartTimer(TimeSpan.FromSeconds(2), () =>
             {
                 BindSearchList();
-                Title = "Done";
-                isLoading = false;
                 return false;
             });
         }

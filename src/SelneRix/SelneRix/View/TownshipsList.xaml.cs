@@ -30,7 +30,8 @@ namespace SelneRix.View
         private async void searchTownship_TextChanged(object sender, TextChangedEventArgs e)
         {
             List<Township> collection = (from t in await this.tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue) orderby t.Name_Myanmar select t).ToList<Township>();
-            if (e.NewTextValue.StartsWith("al") || (e.NewTextValue.Length == 0))
+            if (e.NewTextValue != this.searchBar.Text) return;
+            if (e.NewTextValue.StartsWith("al", StringComparison.OrdinalIgnoreCase) || (e.NewTextValue.Length == 0))
             {
                 collection.Insert(0, new Township { Township_ID = "0", Name = "ၿမိဳ႔နယ္ အားလံုး", Name_Myanmar = "All Townships", Name_Myanmar3 = "" });
             }

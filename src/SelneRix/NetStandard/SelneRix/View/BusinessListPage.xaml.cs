@@ -87,6 +87,10 @@ namespace SelneRix.View
                 businessApiDTO.Township = businessApiDTO.Township + "၊ " + businessApiDTO.State + "။";
                 lstBussiness.Add(businessApiDTO);
             }
+
+            actLoading.IsRunning = false;
+
+            isLoading = false;
         }
 
 
@@ -101,10 +105,6 @@ namespace SelneRix.View
             Device.StartTimer(TimeSpan.FromSeconds(2), () =>
             {
                 BindSearchList(category_ID, page_count, searchBar.Text);
-
-                actLoading.IsRunning = false;
-
-                isLoading = false;
 
                 return false;
             });
