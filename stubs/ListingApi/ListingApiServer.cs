@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Extensions.Logging;
 
 namespace ListingApi
@@ -58,7 +59,8 @@ namespace ListingApi
         {
             var request = context.Request;
             var host = request.Host.Host.ToLowerInvariant();
-            var segments = request.Path.Value.Split('/').SkipWhile(s => s == "").ToList();
+            // Split the path as sent, so that an escaped '/' stays inside its segment.
+            var segments = new Uri(new Uri("http://" + host), context.Features.Get<IHttpRequestFeature>().RawTarget).AbsolutePath.Split('/').SkipWhile(s => s == "").ToList();
             if (segments.Count > 0 && segments[^1] == "") segments.RemoveAt(segments.Count - 1);
             string Query(string name) => request.Query[name].ToString();
             object answer = null;
