@@ -159,11 +159,11 @@ namespace SelneRix.View
                 if (Validate())
                 {
 
-                    Category selectedCat = (Category)(object)pickerCat.SelectedItem;
-                    Township selectedTsp = (Township)(object)pickerTownship.SelectedItem;
+                    Category selectedCat = (Category)pickerCat.SelectedItem;
+                    Township selectedTsp = (Township)pickerTownship.SelectedItem;
 
                     BizInfo regdata = new BizInfo();
-                    regdata.business_name = BizName.Text.Trim().ToString();
+                    regdata.business_name = BizName.Text.Trim();
                     regdata.business_name_mm = regdata.business_name;
                     regdata.business_name_mm3 = regdata.business_name;
 
@@ -173,7 +173,7 @@ namespace SelneRix.View
                     }
                     else
                     {
-                        regdata.emails = BizEmail.Text.Trim().ToString();
+                        regdata.emails = BizEmail.Text.Trim();
                     }
                     if (string.IsNullOrEmpty(BizPhNo.Text))
                     {
@@ -181,7 +181,7 @@ namespace SelneRix.View
                     }
                     else
                     {
-                        regdata.phones = BizPhNo.Text.Trim().ToString();
+                        regdata.phones = BizPhNo.Text.Trim();
                     }
 
                     if (string.IsNullOrEmpty(BizWebsite.Text))
@@ -190,17 +190,17 @@ namespace SelneRix.View
                     }
                     else
                     {
-                        regdata.website = BizWebsite.Text.Trim().ToString();
+                        regdata.website = BizWebsite.Text.Trim();
                     }
 
                     
-                    regdata.address = BizAdd.Text.Trim().ToString();
+                    regdata.address = BizAdd.Text.Trim();
                     regdata.category_id = selectedCat.Category_ID;
                     regdata.category_name = selectedCat.Name;
                     regdata.township_id = selectedTsp.Township_ID;
                     regdata.township = selectedTsp.Name;
-                    regdata.contact_person = ContName.Text.Trim().ToString();
-                    regdata.contact_phones = ContPhNo.Text.Trim().ToString();
+                    regdata.contact_person = ContName.Text.Trim();
+                    regdata.contact_phones = ContPhNo.Text.Trim();
 
                     if (string.IsNullOrEmpty(ContEmail.Text))
                     {
@@ -208,7 +208,7 @@ namespace SelneRix.View
                     }
                     else
                     {
-                        regdata.contact_email = ContEmail.Text.Trim().ToString();
+                        regdata.contact_email = ContEmail.Text.Trim();
                     }
 
                     switch (Device.RuntimePlatform)

@@ -154,7 +154,7 @@ namespace SelneRix.View
             {
                 if (url != null)
                 {
-                    web_URL = url[0].URL.Trim().ToString();
+                    web_URL = url[0].URL.Trim();
                     web_URL = web_URL.Replace("https://", "").Replace("http://", "");
                     web_URL = web_URL.Split(',')[0];
                 }
@@ -190,7 +190,7 @@ namespace SelneRix.View
             {
                 if (url != null)
                 {
-                    checkLink = url[0].URL.Trim().ToString();
+                    checkLink = url[0].URL.Trim();
                     checkLink = checkLink.Replace("https://", "").Replace("http://", "");
                     checkLink = checkLink.Split(',')[0].Replace("https:", "").Replace("http:", "");
                 }

@@ -45,7 +45,7 @@ namespace SelneRix.View
             if (e.SelectedItem != null)
             {
                 CategoryPopupModel.selectedCategoryID = ((Model.Category)e.SelectedItem).Category_ID.ToString();
-                CategoryPopupModel.selectedCategoryName = ((Model.Category)e.SelectedItem).MyanmarEnglish.ToString();
+                CategoryPopupModel.selectedCategoryName = ((Model.Category)e.SelectedItem).MyanmarEnglish;
 
                 Navigation.PopAsync();
             }

@@ -22,8 +22,8 @@ namespace SelneRix.View
 
         private void AddGestureRecognizers()
         {
-            this.lblPhone.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => this.PhoneCall(this.lblPhone.Text.ToString())) });
-            this.lblWS.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => Device.OpenUri(new Uri(this.lblWS.Text.ToString()))) });
+            this.lblPhone.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => this.PhoneCall(this.lblPhone.Text)) });
+            this.lblWS.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => Device.OpenUri(new Uri(this.lblWS.Text))) });
         }
 
         protected override bool OnBackButtonPressed()

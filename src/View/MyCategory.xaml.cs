@@ -73,7 +73,7 @@ namespace SelneRix.View
                 {
                     // navigate to BusinessList page filtered by the category
                      BusinessListPage busiListPage = new BusinessListPage(
-                        selectedCategory.Category_ID.ToString(),selectedCategory.MyanmarEnglish.ToString());
+                        selectedCategory.Category_ID.ToString(),selectedCategory.MyanmarEnglish);
                     ((ListView)sender).SelectedItem = null;
                     Navigation.PushAsync(busiListPage);
                 }

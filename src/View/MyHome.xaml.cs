@@ -113,7 +113,7 @@ namespace SelneRix
         async void BindPicker()
         {
             IEnumerable<Categories> cList = await catRepository.GetAllCategoryAsync();
-            pickerCat.ItemsSource = cList.ToList<Categories>();
+            pickerCat.ItemsSource = cList.ToList();
 
             List<Categories> search_cat = new List<Categories>(cList);
             search_cat.Insert(0, new Categories { Category_ID = "0", Name = "လုပ္ငန္း အမ်ိဳးအစား အားလံုး[All Categories]", Name_Myanmar = "", Name_Myanmar3 = "" });

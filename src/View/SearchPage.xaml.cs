@@ -114,7 +114,7 @@ namespace SelneRix.View
             {
                 if (website != null)
                 {
-                    strWebsite = website[0].URL.Trim().ToString();
+                    strWebsite = website[0].URL.Trim();
                     strWebsite = strWebsite.Replace("https://", "").Replace("http://", "");
                     strWebsite = strWebsite.Split(',')[0].Replace("https:", "").Replace("http:", "");
                 }
@@ -148,7 +148,7 @@ namespace SelneRix.View
             {
                 if (facebook != null)
                 {
-                    strFacebook = facebook[0].URL.Trim().ToString();
+                    strFacebook = facebook[0].URL.Trim();
                     strFacebook = strFacebook.Replace("https://", "").Replace("http://", "");
                     strFacebook = strFacebook.Split(',')[0];
                 }

@@ -22,14 +22,14 @@ namespace SelneRix.View
 
         private async void BindTownshipList()
         {
-            List<Township> collection = (await this.tspRepository.GetAllTownshipsAsyncApi("")).ToList<Township>();
+            List<Township> collection = (await this.tspRepository.GetAllTownshipsAsyncApi("")).ToList();
             collection.Insert(0, new Township { Township_ID = "0", Name = "ၿမိဳ႔နယ္ အားလံုး", Name_Myanmar = "All Townships", Name_Myanmar3 = "" });
             this.townshipList.ItemsSource = collection;
         }
 
         private async void searchTownship_TextChanged(object sender, TextChangedEventArgs e)
         {
-            List<Township> collection = (from t in await this.tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue) orderby t.Name_Myanmar select t).ToList<Township>();
+            List<Township> collection = (from t in await this.tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue) orderby t.Name_Myanmar select t).ToList();
             if (e.NewTextValue != this.searchBar.Text) return;
             if (e.NewTextValue.StartsWith("al", StringComparison.OrdinalIgnoreCase) || (e.NewTextValue.Length == 0))
             {
@@ -49,7 +49,7 @@ namespace SelneRix.View
             if (e.SelectedItem != null)
             {
                 TownshipPopupModel.selectedTownshipID = ((Township) e.SelectedItem).Township_ID.ToString();
-                TownshipPopupModel.selectedTownshipName = ((Township) e.SelectedItem).MyanmarEnglish.ToString();
+                TownshipPopupModel.selectedTownshipName = ((Township) e.SelectedItem).MyanmarEnglish;
                 base.Navigation.PopAsync();
             }
         }
