@@ -46,17 +46,9 @@ namespace SelneRix.Repositories
             {
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    var count = await conn.Table<Businesses>().CountAsync();
-                    var bizCatCount = await conn.Table<BusinessCategory>().CountAsync();
-                    var r = await PostGetLastUpdatedBiz();
+                    await PostGetLastUpdatedBiz();
                     #region BizCategory
-                    var lud = await conn.Table<BackgroundSync>().Where(l => l.UpdatedType == 1).FirstOrDefaultAsync();
-                    var count1 = await conn.Table<Businesses>().CountAsync();
-                    var bizCatCount1 = await conn.Table<BusinessCategory>().CountAsync();
                     var rBizCat = await PostGetLastUpdatedBizCat();
-                    var lud1 = await conn.Table<BackgroundSync>().Where(l => l.UpdatedType == 2).FirstOrDefaultAsync();
-                    var count2 = await conn.Table<Businesses>().CountAsync();
-                    var bizCatCount2 = await conn.Table<BusinessCategory>().CountAsync();
                     #endregion
                     return rBizCat;
 
@@ -138,8 +130,8 @@ namespace SelneRix.Repositories
             try
             {
                 var json = await CreateHttpClient().GetStringAsync(String.Format(UrlAdsCount, curFromDate, curToDate));
-                var t = JsonConvert.DeserializeObject<IEnumerable<BizCount>>(json);
-                foreach (var item in t)
+                var counts = JsonConvert.DeserializeObject<IEnumerable<BizCount>>(json);
+                foreach (var item in counts)
                 {
                     return item.TotalCount;
                 }
@@ -159,26 +151,25 @@ namespace SelneRix.Repositories
                 if (CrossConnectivity.Current.IsConnected)
                 {
                     var json = await CreateHttpClient().GetStringAsync(String.Format(UrlAdsBiz, strFromDate, strToDate, skipCount, takeCount));
-                    var item = new Businesses();
-                    var t = JsonConvert.DeserializeObject<IEnumerable<AdsBiz>>(json);
+                    var adsList = JsonConvert.DeserializeObject<IEnumerable<AdsBiz>>(json);
                     var items = new List<Businesses>();
-                    foreach (var strBiz in t)
+                    foreach (var adsBiz in adsList)
                     {
 
-                        var strArrPhoto = Regex.Split(strBiz.PackageInfo?.ToString() ?? "", "}, ");
-                        item = new Businesses();
-                        item.Business_ID = strBiz.Advertisement_ID;
-                        item.Name = strBiz.Name == null ? "" : strBiz.Name;
-                        item.Name_Myanmar = strBiz.Name_Myanmar == null ? "" : strBiz.Name_Myanmar;
-                        item.Name_Myanmar3 = strBiz.Name_Myanmar3 == null ? "" : strBiz.Name_Myanmar3;
-                        item.Address = strBiz.Address == null ? "" : strBiz.Address;
-                        item.Township_ID = strBiz.Township_ID == null ? "" : strBiz.Township_ID;
-                        item.Township = strBiz.Township == null ? "" : strBiz.Township;
-                        item.Points = strBiz.Point >= 0 ? strBiz.Point : 0;
-                        item.Website = strBiz.Website == null ? "" : strBiz.Website;
-                        item.Logo = strBiz.Logo == null ? "" : strBiz.Logo;
-                        item.Phones = strBiz.Phones == null ? "" : strBiz.Phones;
-                        item.Emails = strBiz.Emails == null ? "" : strBiz.Emails;
+                        var strArrPackage = Regex.Split(adsBiz.PackageInfo?.ToString() ?? "", "}, ");
+                        var item = new Businesses();
+                        item.Business_ID = adsBiz.Advertisement_ID;
+                        item.Name = adsBiz.Name == null ? "" : adsBiz.Name;
+                        item.Name_Myanmar = adsBiz.Name_Myanmar == null ? "" : adsBiz.Name_Myanmar;
+                        item.Name_Myanmar3 = adsBiz.Name_Myanmar3 == null ? "" : adsBiz.Name_Myanmar3;
+                        item.Address = adsBiz.Address == null ? "" : adsBiz.Address;
+                        item.Township_ID = adsBiz.Township_ID == null ? "" : adsBiz.Township_ID;
+                        item.Township = adsBiz.Township == null ? "" : adsBiz.Township;
+                        item.Points = adsBiz.Point >= 0 ? adsBiz.Point : 0;
+                        item.Website = adsBiz.Website == null ? "" : adsBiz.Website;
+                        item.Logo = adsBiz.Logo == null ? "" : adsBiz.Logo;
+                        item.Phones = adsBiz.Phones == null ? "" : adsBiz.Phones;
+                        item.Emails = adsBiz.Emails == null ? "" : adsBiz.Emails;
                         item.Photos = "";
                         item.Specialization = "";
                         item.WorkingHour = "";
@@ -187,61 +178,61 @@ namespace SelneRix.Repositories
                         item.VideoLink = "";
                         item.ProductService = "";
                         item.BusinessProfile = "";
-                        if (strArrPhoto.Length > 1)
+                        if (strArrPackage.Length > 1)
                         {
-                            for (int i = 0; i < strArrPhoto.Length; i++)
+                            for (int i = 0; i < strArrPackage.Length; i++)
                             {
-                                string strPhoto;
+                                string strPackage;
                                 if (i == 0)
                                 {
-                                    strPhoto = strArrPhoto[i] + "";
-                                    strPhoto = strPhoto.Substring(1, (strPhoto.Length - 1)) + "}";
+                                    strPackage = strArrPackage[i] + "";
+                                    strPackage = strPackage.Substring(1, (strPackage.Length - 1)) + "}";
                                 }
-                                else if ((i + 1) == strArrPhoto.Length)
+                                else if ((i + 1) == strArrPackage.Length)
                                 {
-                                    strPhoto = strArrPhoto[i] + "";
-                                    strPhoto = strPhoto.Substring(0, (strPhoto.LastIndexOf("]")));
+                                    strPackage = strArrPackage[i] + "";
+                                    strPackage = strPackage.Substring(0, (strPackage.LastIndexOf("]")));
                                 }
                                 else
                                 {
-                                    strPhoto = strArrPhoto[i] + "}";
+                                    strPackage = strArrPackage[i] + "}";
                                 }
 
-                                if (strPhoto.Contains("A002"))
+                                if (strPackage.Contains("A002"))
                                 {
-                                    item.Photos = strPhoto;
+                                    item.Photos = strPackage;
                                 }
-                                else if (strPhoto.Contains("A003"))
+                                else if (strPackage.Contains("A003"))
                                 {
-                                    item.Specialization = strPhoto;
+                                    item.Specialization = strPackage;
                                 }
-                                else if (strPhoto.Contains("A005"))
+                                else if (strPackage.Contains("A005"))
                                 {
-                                    item.WorkingHour = strPhoto;
+                                    item.WorkingHour = strPackage;
                                 }
-                                else if (strPhoto.Contains("A008") && strPhoto.Contains("www"))
+                                else if (strPackage.Contains("A008") && strPackage.Contains("www"))
                                 {
-                                    item.Website = strPhoto;
+                                    item.Website = strPackage;
                                 }
-                                else if (strPhoto.Contains("A009"))
+                                else if (strPackage.Contains("A009"))
                                 {
-                                    item.SocialProfile = strPhoto;
+                                    item.SocialProfile = strPackage;
                                 }
-                                else if (strPhoto.Contains("A010"))
+                                else if (strPackage.Contains("A010"))
                                 {
-                                    item.GoogleMap = strPhoto;
+                                    item.GoogleMap = strPackage;
                                 }
-                                else if (strPhoto.Contains("A011"))
+                                else if (strPackage.Contains("A011"))
                                 {
-                                    item.VideoLink = strPhoto;
+                                    item.VideoLink = strPackage;
                                 }
-                                else if (strPhoto.Contains("A013"))
+                                else if (strPackage.Contains("A013"))
                                 {
-                                    item.ProductService = strPhoto;
+                                    item.ProductService = strPackage;
                                 }
-                                else if (strPhoto.Contains("A014"))
+                                else if (strPackage.Contains("A014"))
                                 {
-                                    item.BusinessProfile = strPhoto;
+                                    item.BusinessProfile = strPackage;
                                 }
                             }
                         }
@@ -270,8 +261,7 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var obizResult = new Businesses();
-                obizResult = await conn.Table<Businesses>().Where(b => b.Business_ID == item.Business_ID).FirstOrDefaultAsync();
+                var obizResult = await conn.Table<Businesses>().Where(b => b.Business_ID == item.Business_ID).FirstOrDefaultAsync();
                 if (obizResult != null)
                 {
                     if (obizResult.Business_ID == item.Business_ID)
@@ -359,8 +349,8 @@ namespace SelneRix.Repositories
             try
             {
                 var json = await CreateHttpClient().GetStringAsync(String.Format(UrlAdsCatCount, curFromDate, curToDate));
-                var t = JsonConvert.DeserializeObject<IEnumerable<BizCount>>(json);
-                foreach (var item in t)
+                var counts = JsonConvert.DeserializeObject<IEnumerable<BizCount>>(json);
+                foreach (var item in counts)
                 {
                     return item.TotalCount;
                 }
@@ -379,16 +369,15 @@ namespace SelneRix.Repositories
             {
 
                 var json = await CreateHttpClient().GetStringAsync(String.Format(UrlAdsBizCat, strFromDate, strToDate, skipCount, takeCount));
-                var item = new BusinessCategory();
-                var t = JsonConvert.DeserializeObject<IEnumerable<BusinessCategory>>(json);
+                var bizCats = JsonConvert.DeserializeObject<IEnumerable<BusinessCategory>>(json);
                 var items = new List<BusinessCategory>();
-                foreach (var strBiz in t)
+                foreach (var bizCat in bizCats)
                 {
-                    item = new BusinessCategory();
-                    item.BizCat_ID = strBiz.BizCat_ID;
-                    item.Business_ID = strBiz.Business_ID;
-                    item.Category_ID = strBiz.Category_ID;
-                    item.Main = strBiz.Main;
+                    var item = new BusinessCategory();
+                    item.BizCat_ID = bizCat.BizCat_ID;
+                    item.Business_ID = bizCat.Business_ID;
+                    item.Category_ID = bizCat.Category_ID;
+                    item.Main = bizCat.Main;
                     items.Add(item);
                 }
 
@@ -412,8 +401,7 @@ namespace SelneRix.Repositories
         {
             try
             {
-                var obizResult = new BusinessCategory();
-                obizResult = await conn.Table<BusinessCategory>().Where(b => b.BizCat_ID == item.BizCat_ID).FirstOrDefaultAsync();
+                var obizResult = await conn.Table<BusinessCategory>().Where(b => b.BizCat_ID == item.BizCat_ID).FirstOrDefaultAsync();
                 if (obizResult != null)
                 {
                     if (obizResult.BizCat_ID == item.BizCat_ID)
