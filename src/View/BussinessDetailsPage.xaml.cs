@@ -189,13 +189,13 @@ namespace SelneRix.View
                     TextColor = Color.Blue,
                 };
 
-                TapGestureRecognizer tGr1 = new TapGestureRecognizer();
+                TapGestureRecognizer facebookTap = new TapGestureRecognizer();
 
-                tGr1.Tapped += (s, e) =>
+                facebookTap.Tapped += (s, e) =>
                 {
                     Device.OpenUri(new Uri("http://" + ((Label)s).Text));
                 };
-                labelFB.GestureRecognizers.Add(tGr1);
+                labelFB.GestureRecognizers.Add(facebookTap);
 
                 slFacebook.Children.Add(labelFB);
             }
@@ -232,15 +232,14 @@ namespace SelneRix.View
 
             
             string webData = "";
-            var BP = busInfo.BusinessProfile;
-            if (!string.IsNullOrEmpty(BP))
+            var businessProfile = busInfo.BusinessProfile;
+            if (!string.IsNullOrEmpty(businessProfile))
             {
-                var bpStr = BP;
-                bpStr = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(bpStr), @"<[^>]+>|&nbsp;", "").Trim();
-                if (!string.IsNullOrEmpty(bpStr))
+                businessProfile = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(businessProfile), @"<[^>]+>|&nbsp;", "").Trim();
+                if (!string.IsNullOrEmpty(businessProfile))
                 {
-                    bpStr = System.Net.WebUtility.HtmlEncode(System.Net.WebUtility.HtmlDecode(bpStr));
-                    webData += "<h3>Bussiness Profile</h3><p class=\"mmzg\">" + bpStr + "</p>"; 
+                    businessProfile = System.Net.WebUtility.HtmlEncode(System.Net.WebUtility.HtmlDecode(businessProfile));
+                    webData += "<h3>Bussiness Profile</h3><p class=\"mmzg\">" + businessProfile + "</p>"; 
                 }
             }
 
@@ -341,9 +340,8 @@ namespace SelneRix.View
                     TextColor = Color.PaleVioletRed,
                 });
 
-                Picker pickChild = new Picker {Title="Opening Hour" };
-                pickChild.VerticalOptions = LayoutOptions.CenterAndExpand;
-                Picker pickChild1 = pickChild;
+                Picker openingHourPicker = new Picker {Title="Opening Hour" };
+                openingHourPicker.VerticalOptions = LayoutOptions.CenterAndExpand;
 
                 foreach (var oh in ohList)
                 {
@@ -361,14 +359,14 @@ namespace SelneRix.View
                     }
                     else
                     {
-                        pickChild1.Items.Add(((DayTypes)Int32.Parse(oh.Day)).ToString() + " " + oh.Open + " " +oh.Closed);
+                        openingHourPicker.Items.Add(((DayTypes)Int32.Parse(oh.Day)).ToString() + " " + oh.Open + " " +oh.Closed);
                     }
                 }
 
                 if (ohList.Count > 1)
                 {
-                    pickChild1.SelectedIndex = pickChild1.Items.ToList().FindIndex(i => i.StartsWith(System.DateTime.Now.DayOfWeek + " "));
-                    slOpeningHour.Children.Add(pickChild1);
+                    openingHourPicker.SelectedIndex = openingHourPicker.Items.ToList().FindIndex(i => i.StartsWith(System.DateTime.Now.DayOfWeek + " "));
+                    slOpeningHour.Children.Add(openingHourPicker);
                 }                                      
                  
                 if (isSpecialClosed)
@@ -414,8 +412,8 @@ namespace SelneRix.View
                         var postUrlTap = new TapGestureRecognizer();
                         postUrlTap.Tapped += (sender, e) =>
                         {
-                            var ifsVw = new ImageFSView(p, photoList);
-                            Navigation.PushAsync (ifsVw);
+                            var imageView = new ImageFSView(p, photoList);
+                            Navigation.PushAsync (imageView);
                         };
 
                         var postImage = new Image()
