@@ -112,10 +112,10 @@ namespace SelneRix.View
 
         public void OnTapGestureRecognizerTapped(object sender, EventArgs args)
         {
-            Image sampleImage = (Image)sender;
-            string tp = ((BusinessApiDTO)sampleImage.BindingContext).Phones.Split(',')[0].Trim();
-            tp = tp.Replace("-", "");
-            Device.OpenUri(new Uri(String.Format("tel:{0}", tp)));
+            Image image = (Image)sender;
+            string phone = ((BusinessApiDTO)image.BindingContext).Phones.Split(',')[0].Trim();
+            phone = phone.Replace("-", "");
+            Device.OpenUri(new Uri(String.Format("tel:{0}", phone)));
         }
 
         void SearchBar_CancelButtonClick(object sender, EventArgs e)
@@ -148,13 +148,13 @@ namespace SelneRix.View
 
         private void OnTapGestureRecognizerTappedWebsite(object sender, EventArgs e)
         {
-            List<Website> url = ((BusinessApiDTO)((Image)sender).BindingContext).Website;
+            List<Website> websites = ((BusinessApiDTO)((Image)sender).BindingContext).Website;
             string web_URL = "";
             try
             {
-                if (url != null)
+                if (websites != null)
                 {
-                    web_URL = url[0].URL.Trim();
+                    web_URL = websites[0].URL.Trim();
                     web_URL = web_URL.Replace("https://", "").Replace("http://", "");
                     web_URL = web_URL.Split(',')[0];
                 }
@@ -169,8 +169,8 @@ namespace SelneRix.View
 
         private void OnTapGestureRecognizerTappedEmail(object sender, EventArgs e)
         {
-            string url = ((BusinessApiDTO)((Image)sender).BindingContext).Emails.Trim();
-            string email = url.Split(',')[0];
+            string emails = ((BusinessApiDTO)((Image)sender).BindingContext).Emails.Trim();
+            string email = emails.Split(',')[0];
             try
             {
                 string subject = string.Empty;
@@ -184,18 +184,18 @@ namespace SelneRix.View
 
         private void OnTapGestureRecognizerTappedFacebook(object sender, EventArgs e)
         {
-            List<SocialProfile> url = ((BusinessApiDTO)((Image)sender).BindingContext).SocialProfile;
-            string checkLink = "";
+            List<SocialProfile> socialProfiles = ((BusinessApiDTO)((Image)sender).BindingContext).SocialProfile;
+            string facebookLink = "";
             try
             {
-                if (url != null)
+                if (socialProfiles != null)
                 {
-                    checkLink = url[0].URL.Trim();
-                    checkLink = checkLink.Replace("https://", "").Replace("http://", "");
-                    checkLink = checkLink.Split(',')[0].Replace("https:", "").Replace("http:", "");
+                    facebookLink = socialProfiles[0].URL.Trim();
+                    facebookLink = facebookLink.Replace("https://", "").Replace("http://", "");
+                    facebookLink = facebookLink.Split(',')[0].Replace("https:", "").Replace("http:", "");
                 }
 
-                Device.OpenUri(new Uri("http://" + checkLink));
+                Device.OpenUri(new Uri("http://" + facebookLink));
             }
             catch (Exception)
             {

@@ -50,8 +50,8 @@ namespace SelneRix.View
                     IDialer service = DependencyService.Get<IDialer>();
                     if (service != null)
                     {
-                        string str = Regex.Replace(ph, "[^0-9]", "");
-                        await service.DialAsync(str);
+                        string digits = Regex.Replace(ph, "[^0-9]", "");
+                        await service.DialAsync(digits);
                     }
                 }
                 else if (permissionState != PermissionStatus.Unknown)

@@ -20,35 +20,35 @@ namespace SelneRix.View
 
         public void BindEmergency()
         {
-            var gestureReconizer = new TapGestureRecognizer();
-            gestureReconizer.Tapped += (sender, e) =>
+            var policeTap = new TapGestureRecognizer();
+            policeTap.Tapped += (sender, e) =>
             {
                 CallPhone("199", "Police Station");
             };
-            slPS.GestureRecognizers.Add(gestureReconizer);
+            slPS.GestureRecognizers.Add(policeTap);
 
 
-            var gestureRFireReconizer = new TapGestureRecognizer();
-            gestureRFireReconizer.Tapped += (sender, e) =>
+            var fireTap = new TapGestureRecognizer();
+            fireTap.Tapped += (sender, e) =>
             {
                 CallPhone("191", "Fire Station");
             };
-            slFS.GestureRecognizers.Add(gestureRFireReconizer);
+            slFS.GestureRecognizers.Add(fireTap);
 
 
-            var gestureAmbgReconizer = new TapGestureRecognizer();
-            gestureAmbgReconizer.Tapped += (sender, e) =>
+            var ambulanceTap = new TapGestureRecognizer();
+            ambulanceTap.Tapped += (sender, e) =>
             {
                 CallPhone("192", "Ambulance");
             };
-            slAmb.GestureRecognizers.Add(gestureAmbgReconizer);
+            slAmb.GestureRecognizers.Add(ambulanceTap);
 
-            var gestureEUNgReconizer = new TapGestureRecognizer();
-            gestureEUNgReconizer.Tapped += (sender, e) =>
+            var helplineTap = new TapGestureRecognizer();
+            helplineTap.Tapped += (sender, e) =>
             {
                 PhoneCall("020000000 ");
             };
-            slEUN.GestureRecognizers.Add(gestureEUNgReconizer);
+            slEUN.GestureRecognizers.Add(helplineTap);
         }
 
 

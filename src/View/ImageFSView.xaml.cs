@@ -9,23 +9,23 @@ namespace SelneRix.View
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ImageFSView : ContentPage
     {
-        public ImageFSView(Photo sPhoto,List<Photo>phoList)
+        public ImageFSView(Photo selectedPhoto,List<Photo>photos)
         {
             InitializeComponent();
-			double d = App.DisplayScreenHeight ;
-			bImg.HeightRequest = d*0.75;
+			double screenHeight = App.DisplayScreenHeight ;
+			bImg.HeightRequest = screenHeight*0.75;
             bImg.Aspect = Aspect.AspectFit;
             bImg.Source = new UriImageSource
             {
-				Uri = new Uri(sPhoto.src.Trim()),
+				Uri = new Uri(selectedPhoto.src.Trim()),
 				CachingEnabled = true,
                 CacheValidity = new TimeSpan(5, 0, 0, 0)
             };
 
-            slImage.HeightRequest = d*0.25;
-            if (phoList != null)
+            slImage.HeightRequest = screenHeight*0.25;
+            if (photos != null)
             {
-                foreach (var p in phoList)
+                foreach (var p in photos)
                 {
                     Image img = new Image();
                     img.Source = new UriImageSource

@@ -135,7 +135,7 @@ namespace SelneRix
             int selectedIndex = picker.SelectedIndex;
             if (selectedIndex != -1)
             {
-                var t = (Townships)picker.SelectedItem;
+                var township = (Townships)picker.SelectedItem;
                 if(selectedIndex == 0)
                 {
                     this.township_selected = null;
@@ -143,7 +143,7 @@ namespace SelneRix
                 }
                 else
                 {
-                    this.township_selected = t.Township_ID;
+                    this.township_selected = township.Township_ID;
                 }
             }
         }
@@ -154,17 +154,17 @@ namespace SelneRix
             int selectedIndex = picker.SelectedIndex;
             if (selectedIndex != -1)
             {
-                var t = (Categories)picker.SelectedItem; 
+                var category = (Categories)picker.SelectedItem; 
                 if(selectedIndex == 0)
                 {
                     this.cat_selected = null;
                 }
                 else
                 {
-                    this.cat_selected = t.Category_ID;
+                    this.cat_selected = category.Category_ID;
 
                 }
-                this.selected_cat_name = t.Name;
+                this.selected_cat_name = category.Name;
             }
         }
        
@@ -314,8 +314,8 @@ namespace SelneRix
         {          
             if (CrossConnectivity.Current.IsConnected)
             {
-                var CategoriesList = new CategoriesList();
-                Navigation.PushAsync(CategoriesList);
+                var categoriesList = new CategoriesList();
+                Navigation.PushAsync(categoriesList);
             }
             else
             {
@@ -328,8 +328,8 @@ namespace SelneRix
         {
             if (CrossConnectivity.Current.IsConnected)
             {
-                var TownshipList = new TownshipsList();
-                Navigation.PushAsync(TownshipList);
+                var townshipsList = new TownshipsList();
+                Navigation.PushAsync(townshipsList);
             }
             else
             {

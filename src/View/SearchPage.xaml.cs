@@ -89,20 +89,20 @@ namespace SelneRix.View
         }
         public void OnTapGestureRecognizerTapped(object sender, EventArgs args)
         {
-            var phs = (((Image)sender).BindingContext as BusinessApiDTO).Phones;
-            var strPhones = phs.Split(',')[0].Trim();
-            strPhones = strPhones.Replace("-", "");
-            Device.OpenUri(new Uri(string.Format("tel:{0}", strPhones)));
+            var phones = (((Image)sender).BindingContext as BusinessApiDTO).Phones;
+            var strPhone = phones.Split(',')[0].Trim();
+            strPhone = strPhone.Replace("-", "");
+            Device.OpenUri(new Uri(string.Format("tel:{0}", strPhone)));
         }
 
         void businessList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem != null)
             {
-                var bizApiDTOs = e.SelectedItem as BusinessApiDTO;
-                var categoryDetailsPage = new BussinessDetailsPage(bizApiDTOs, strCategory);
+                var bizApiDTO = e.SelectedItem as BusinessApiDTO;
+                var detailsPage = new BussinessDetailsPage(bizApiDTO, strCategory);
                 businessList.SelectedItem = null;
-                Navigation.PushAsync(categoryDetailsPage);
+                Navigation.PushAsync(detailsPage);
             }
         }
 
