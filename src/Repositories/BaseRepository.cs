@@ -41,7 +41,7 @@ namespace SelneRix.Repositories
             {
                 if (instance == null)
                 {
-                    throw new Exception("You must call Initialize before retrieving the singleton for the PersonRepository.");
+                    throw new Exception("You must call Initialize before retrieving the singleton for the BaseRepository.");
                 }
 
                 return instance;
