@@ -156,7 +156,7 @@ namespace SelneRix.Repositories
                     foreach (var adsBiz in adsList)
                     {
 
-                        var strArrPackage = Regex.Split(adsBiz.PackageInfo?.ToString() ?? "", "}, ");
+                        var strArrPackage = Regex.Split(adsBiz.PackageInfo ?? "", "}, ");
                         var item = new Businesses();
                         item.Business_ID = adsBiz.Advertisement_ID;
                         item.Name = adsBiz.Name == null ? "" : adsBiz.Name;
