@@ -112,7 +112,7 @@ namespace ListingApi
                     .OrderBy(t => Str(t, "Code_Order"))
                     .Select(t => new { Township_ID = Str(t, "Township_ID"), Name = Str(t, "Name"), Name_Myanmar = Str(t, "Name_Myanmar"), Name_Myanmar3 = "" });
             if (s[0] == "search")
-                return Search(query("bizname"), query("CatID"), query("TspID"), query("BrandName"), false)
+                return Search(query("bizname"), query("CatID"), query("TspID"), query("BrandName"), null)
                     .Skip(int.Parse(query("skipCount"))).Take(int.Parse(query("takeCount"))).Select(ApiDto);
             if (!s[0].StartsWith("keyID=", StringComparison.OrdinalIgnoreCase)) return null;
             var rest = s.Skip(1).ToList();
@@ -141,19 +141,19 @@ namespace ListingApi
             return null;
         }
 
-        IEnumerable<JsonNode> Search(string name, string categoryId, string townshipId, string brandName, bool adsOnly) =>
+        IEnumerable<JsonNode> Search(string name, string categoryId, string townshipId, string brandName, bool? ads) =>
             Array("Businesses").Where(b =>
                     (string.IsNullOrEmpty(name) || Has(Str(b, "Name"), name) || Has(Str(b, "Name_Myanmar"), name))
                     && (string.IsNullOrEmpty(categoryId) || b["Categories"].AsArray().Any(c => Same(c.GetValue<string>(), categoryId)))
                     && (string.IsNullOrEmpty(townshipId) || Same(Str(b, "Township_ID"), townshipId))
                     && (string.IsNullOrEmpty(brandName) || Has(Str(b, "BrandNames"), brandName))
-                    && (!adsOnly || b["ModifiedDaysAgo"] != null))
+                    && (ads == null || (b["ModifiedDaysAgo"] != null) == ads))
                 .OrderByDescending(b => (double)b["Points"]).ThenBy(b => Str(b, "Code_Order"));
 
         object PageSearch(string name, string page, string categoryId)
         {
             int.TryParse(page, out var number);
-            return Search(name, categoryId, "", "", false).Skip(Math.Max(0, number - 1) * SearchPageSize).Take(SearchPageSize).Select(ApiDto);
+            return Search(name, categoryId, "", "", null).Skip(Math.Max(0, number - 1) * SearchPageSize).Take(SearchPageSize).Select(ApiDto);
         }
 
         static bool InWindow(JsonNode business, string from, string to)

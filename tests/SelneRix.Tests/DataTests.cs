@@ -99,10 +99,10 @@ namespace SelneRix.Tests
             Assert.Equal("Chanayethazan, Mandalay", byCategory.First(b => b.Business_ID == 1001).Township);
 
             var byName = Wait(businesses.GetBusinessAsyncByCategory(Fashion.ToLower(), 0, "golden")).ToList();
-            Assert.Equal(new[] { 1001, 1017, 1001, 1017 }, byName.Select(b => b.Business_ID));
+            Assert.Equal(new[] { 1001, 1017 }, byName.Select(b => b.Business_ID));
             Assert.Equal("Fashion", byName[0].CatName);
             var byTownship = Wait(businesses.GetBusinessAsync("", 0, "shwe", "0a1b2c3d-0001-4a00-8000-000000000001")).ToList();
-            Assert.Equal(new[] { 1001, 1001, 1001, 1029, 1029, 1029, 1001, 1043, 1029, 1015 }, byTownship.Select(b => b.Business_ID));
+            Assert.Equal(new[] { 1001, 1001, 1001, 1029, 1029, 1029, 1043, 1015 }, byTownship.Select(b => b.Business_ID));
 
             Assert.Equal("Chanayethazan", Wait(businesses.GetBusinessAsyncByBussinessID(1001)).Township);
             Assert.Equal("Ocean Fashion House 3", Wait(businesses.GetBusinessAsyncByBussinessID(1044)).Name);
