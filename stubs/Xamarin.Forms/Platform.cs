@@ -219,7 +219,7 @@ namespace Xamarin.Forms
                         }
                     break;
                 case "menu":
-                    var master = Path().OfType<MasterDetailPage>().First();
+                    var master = Path().OfType<MasterDetailPage>().FirstOrDefault() ?? throw new NotOnScreenException("no menu on this page");
                     master.IsPresented = !master.IsPresented;
                     break;
                 case "answer":
